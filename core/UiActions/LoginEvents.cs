@@ -1,0 +1,11 @@
+namespace Eonevpn.Core.UiActions
+{
+    public enum LoginEvents
+    {
+        LoginSucced,
+        IdEmpty,
+        PasswordEmpty,
+        Unauthorized,
+        Exception
+    }
+}
