@@ -68,12 +68,12 @@ namespace Welroren.App
             // 관리자 권한 확인 및 재시작 로직
             if (!IsRunAsAdministrator())
             {
-                // A successful elevated launch returns here without calling Shutdown. Shutdown is
-                // only called when the launch fails or is refused.
-                if (!RestartAsAdmin())
-                {
-                    Shutdown(); // 관리자 권한으로 재시작 실패 시 종료
-                }
+                // The mutex is let go before the elevated copy starts, so that copy can take it.
+                // This process then shuts down whether the launch succeeds or fails.
+                _mutex.ReleaseMutex();
+                _mutex.Dispose();
+                RestartAsAdmin();
+                Shutdown();
                 return;
             }
             base.OnStartup(e);
@@ -104,7 +104,7 @@ namespace Welroren.App
 
             // With LocalMachine scope, protected data can be unprotected by any account on the
             // same machine.
-            Telsavex.Core.Security.SecureSettings.Initialize(new Telsavex.Core.Security.SecureOptions
+            Eonevpn.Core.Security.SecureSettings.Initialize(new Eonevpn.Core.Security.SecureOptions
             {
                 BrandName = "Welroren",
                 HomeURL = "https://www.vpnbrand.example",
@@ -116,9 +116,9 @@ namespace Welroren.App
                 AppVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString()
             });
 
-            Telsavex.Core.Services.VpnConnection.Initialize("Welroren");
+            Eonevpn.Core.Services.VpnConnection.Initialize("Welroren");
 
-            var settingManager = new Telsavex.Core.Utils.SettingManager("Welroren");
+            var settingManager = new Eonevpn.Core.Utils.SettingManager("Welroren");
             // The login window appears only after the update check completes. Because OnStartup is
             // async void, the dispatcher keeps running while this await is pending.
             await settingManager.CheckForUpdatesAsync("Updater", 1);
@@ -175,7 +175,7 @@ namespace Welroren.App
             TrayMenu.Focusable = true;
             TrayMenu.Focus();
         }
-        private void ShowMainWindow()
+        internal void ShowMainWindow()
         {
             if (Current.MainWindow == null)
                 return;
@@ -188,9 +188,9 @@ namespace Welroren.App
 
             Current.MainWindow.Activate();
         }
-        private async void ExitApp()
+        internal async void ExitApp()
         {
-            await Telsavex.Core.Services.VpnConnection.Instance?.DisconnectAsync();
+            await Eonevpn.Core.Services.VpnConnection.Instance?.DisconnectAsync();
             _isExit = true;
             TrayIcon.Visible = false;
             Application.Current.Shutdown();
@@ -199,7 +199,7 @@ namespace Welroren.App
         private static void ActivateExistingInstance()
         {
             // These lookups match by window title, so they only find windows titled exactly "Main"
-            // or "Login". StartWindow sets the "Login" title.
+            // or "Login". StartWindow sets the "Login" title, PageFactory.CreateMainWindow the "Main" one.
             IntPtr handle = FindWindow(null, "Main");
             if (handle != IntPtr.Zero)
                 PostMessage(handle, (uint)ShowAppMessage, IntPtr.Zero, IntPtr.Zero);

@@ -1,4 +1,3 @@
-using Welroren.App.Models;
 using Welroren.App.Navigation;
 using Welroren.App.ViewModels;
 using Eonevpn.Core;
