@@ -117,6 +117,18 @@ namespace Welroren.App.Views
         }
 
 
+        #region ExitPoints
+        private void MiniMizeButton_Click(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+        }
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Hides to the tray; the tray icon shows the window again.
+            Hide();
+        }
+        #endregion
+
         #region DragOut
         private void FocusOut(object sender, MouseButtonEventArgs e)
         {

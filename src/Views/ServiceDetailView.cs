@@ -38,5 +38,13 @@ namespace Welroren.App.Views
                 LogManager.Instance.Log("Exception:::: " + ex.Message);
             }
         }
+
+        private async void Back_Click(object sender, RoutedEventArgs e)
+        {
+            if (Window.GetWindow(this) is MainWindow main)
+            {
+                await main.NavigateToPage(Navigation.PageFactory.CreateServiceEntry(), true);
+            }
+        }
     }
 }
