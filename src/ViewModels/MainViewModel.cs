@@ -7,11 +7,11 @@ namespace Welroren.App.ViewModels
 {
     public class MainViewModel : ObservableObject
     {
-        private readonly DialogService _dialogService;
-
+        /// <summary>
+        /// The hotkeys' commands show their own alerts, so the dialog service is not kept here.
+        /// </summary>
         public MainViewModel(DialogService dialogService)
         {
-            _dialogService = dialogService;
         }
 
         /// <summary>
