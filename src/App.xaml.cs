@@ -283,15 +283,12 @@ namespace Welroren.App
             if (target.WindowState != WindowState.Normal)
                 target.WindowState = WindowState.Normal;
 
-            if (_window != null)
-            {
-                // The previous Topmost value is restored so that raising the window does not leave
-                // it pinned above others.
-                bool wasTopmost = _window.Topmost;
-                _window.Topmost = true;
-                _window.Activate();
-                _window.Topmost = wasTopmost;
-            }
+            // The previous Topmost value is restored so that raising the window does not leave
+            // it pinned above others.
+            bool wasTopmost = target.Topmost;
+            target.Topmost = true;
+            target.Activate();
+            target.Topmost = wasTopmost;
 
             handled = true;
         }
