@@ -39,8 +39,8 @@ namespace Welroren.App.Views
             PasswordBox.PasswordChanged += Input_TextChanged;
             PasswordTextBox.TextChanged += Input_TextChanged;
             LoginButton.Click += LoginButton_Click;
-            SignupLink.Click += SignupLink_MouseLeftButtonDown;
-            FindAccountLink.Click += FindAccountLink_MouseLeftButtonDown;
+            SignupLink.Click += SignupLink_Click;
+            FindAccountLink.Click += FindAccountLink_Click;
             UserIdBox.KeyDown += LoginView_KeyDown;
             PasswordBox.KeyDown += LoginView_KeyDown;
             PasswordTextBox.KeyDown += LoginView_KeyDown;
@@ -224,11 +224,11 @@ namespace Welroren.App.Views
 
             }
         }
-        private void SignupLink_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void SignupLink_Click(object sender, RoutedEventArgs e)
         {
             _ = System.Diagnostics.Process.Start(@"https://portal.example/signup");
         }
-        private void FindAccountLink_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void FindAccountLink_Click(object sender, RoutedEventArgs e)
         {
             _ = System.Diagnostics.Process.Start(@"https://portal.example/user/find-id");
         }
