@@ -162,8 +162,7 @@ namespace Welroren.App
         }
         private void ShowTrayMenu()
         {
-            ObnoRel.Helper.ScaleParseHelper.getMouseCursorPosition(out var pos);
-            var point = pos;
+            ObnoRel.Helper.ScaleParseHelper.getMouseCursorPosition(out var point);
             // This places the menu's right edge at the cursor and its bottom edge 10 px below it.
             // For example, with the cursor at (1900, 1050) and a 200×300 menu, Left is 1700 and
             // Top is 760.

@@ -49,10 +49,9 @@ namespace Welroren.App.Views
         }
         private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            var dispatcher = this.Dispatcher;
             // Deferred to ApplicationIdle so that stored settings are read, and auto sign-in may
             // open the main window, only after this window has finished loading and rendering.
-            dispatcher.BeginInvoke(new Action(LoadSettings), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
+            this.Dispatcher.BeginInvoke(new Action(LoadSettings), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
         }
         private void LoadSettings()
         {
