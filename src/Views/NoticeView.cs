@@ -40,7 +40,7 @@ namespace Welroren.App.Views
             e.Handled = true;
         }
 
-        private async void ScrollService_Change(object sender, ScrollChangedEventArgs e)
+        private async void ScrollNotice_Change(object sender, ScrollChangedEventArgs e)
         {
             // Size changes, such as appended items, also raise ScrollChanged. Only genuine
             // scrolling may fetch more.
