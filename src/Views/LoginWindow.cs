@@ -205,8 +205,8 @@ namespace Welroren.App.Views
             // Read from the PasswordBox, which the mirroring keeps equal to the plain-text field.
             // Surrounding whitespace is trimmed.
             string password = PasswordBox.Password.Trim() ?? string.Empty;
-            bool isautoLogin = AutoLoginCheck.IsChecked == true;
-            await _loginViewModel?.Login(userId, password, false, isautoLogin);
+            bool isAutoLogin = AutoLoginCheck.IsChecked == true;
+            await _loginViewModel?.Login(userId, password, false, isAutoLogin);
         }
 
 
